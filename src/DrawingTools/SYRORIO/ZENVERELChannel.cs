@@ -279,7 +279,7 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
         private void LoadAvailableTemplates()
         {
             AvailableTemplates.Clear();
-            string templateFolder = Path.Combine(Core.Globals.UserDataDir, "templates", "DrawingTool", "ZENVERELChannel");
+            string templateFolder = Path.Combine(Core.Globals.UserDataDir, "templates", "DrawingTool", GetType().Name);
 
             try
             {
@@ -289,11 +289,11 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
                     {
                         // A file counts as a template when its name carries the tool prefix or its
                         // text names this tool's full type.
-                        if (Path.GetFileName(file).StartsWith("ZENVERELChannel.") || IsZENVERELChannelTemplate(file))
+                        if (Path.GetFileName(file).StartsWith(GetType().Name + ".") || IsZENVERELChannelTemplate(file))
                         {
                             // The display name drops the tool prefix, which ApplyTemplate re-joins
                             // with ".xml" to find the file.
-                            string templateName = Path.GetFileNameWithoutExtension(file).Replace("ZENVERELChannel.", "");
+                            string templateName = Path.GetFileNameWithoutExtension(file).Replace(GetType().Name + ".", "");
                             AvailableTemplates.Add(templateName);
                         }
                     }
@@ -324,7 +324,7 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
         {
             try
             {
-                return File.ReadAllText(filePath).Contains("NinjaTrader.NinjaScript.DrawingTools.SYRORIO.ZENVERELChannel");
+                return File.ReadAllText(filePath).Contains(GetType().FullName);
             }
             catch (Exception)
             {
@@ -340,7 +340,7 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
 
             CurrentTemplateIndex = index;
             string templateName = AvailableTemplates[index];
-            string templatePath = Path.Combine(Core.Globals.UserDataDir, "templates", "DrawingTool", "ZENVERELChannel", templateName + ".xml");
+            string templatePath = Path.Combine(Core.Globals.UserDataDir, "templates", "DrawingTool", GetType().Name, templateName + ".xml");
 
             if (!File.Exists(templatePath))
                 return;
@@ -349,11 +349,11 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
             {
                 // The root element must hold a direct child named after the tool; without one
                 // nothing is applied.
-                XElement toolElement = XDocument.Parse(File.ReadAllText(templatePath)).Root.Element("ZENVERELChannel");
+                XElement toolElement = XDocument.Parse(File.ReadAllText(templatePath)).Root.Element(GetType().Name);
                 if (toolElement == null)
                     return;
 
-                XmlSerializer serializer = new XmlSerializer(typeof(ZENVERELChannel));
+                XmlSerializer serializer = new XmlSerializer(GetType());
                 using (StringReader reader = new StringReader(toolElement.ToString()))
                 {
                     ZENVERELChannel template = (ZENVERELChannel)serializer.Deserialize(reader);

@@ -207,6 +207,7 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
                         EndAnchor.IsEditing = false;
                     }
                     break;
+                case DrawingState.Normal:
                 case DrawingState.Moving:
                     if (isCopying)
                     {
@@ -405,6 +406,11 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
                     // The drawing stays selected only if the mouse is released over an anchor.
                     if (!IsLocked && GetClosestAnchor(cc, cp, cs, cursorSensitivity, dataPoint.GetPoint(cc, cp, cs)) == null)
                         IsSelected = false;
+                    break;
+                case DrawingState.Moving:
+                    // A move ends on release; a copy being placed follows the mouse until the next click.
+                    if (!isCopying)
+                        DrawingState = DrawingState.Normal;
                     break;
                 default:
                     break;

@@ -684,10 +684,15 @@ namespace NinjaTrader.NinjaScript.Indicators.SYRORIO
                 // The EMA comes from the generated helper below. It is built on Input and reused
                 // from the cache when another caller asks for the same period on the same input.
                 EMA = EMA(EmaPeriod);
+                ATR = ATR(ATRPeriod);
 
                 InitializeBidAskFootPrints(); // Initialize BidAskFootPrints
 
-                lastClosePrice = Bars.GetClose(CurrentBar);
+                lastClosePrice = Bars.GetClose(Bars.Count - 1);
+            }
+            else if (State == State.Terminated)
+            {
+                RemoveFromChart();
             }
         }
 
@@ -706,6 +711,8 @@ namespace NinjaTrader.NinjaScript.Indicators.SYRORIO
             {
                 HandleBarPeriodData(true);
             }
+            ApplySessionBackground();
+            CheckAlarms();
             // Update the last close price
             lastClosePrice = Bars.GetClose(CurrentBar);
         }
@@ -723,7 +730,7 @@ namespace NinjaTrader.NinjaScript.Indicators.SYRORIO
             // Builds the panel only once data is loaded and a render target exists. The build is
             // sent to the chart's WPF dispatcher because WPF elements may only be created on the
             // UI thread.
-            if ((RenderTarget != null) && (State == State.DataLoaded))
+            if ((RenderTarget != null) && (State >= State.DataLoaded) && (State < State.Terminated))
             {
                 ChartControl?.Dispatcher.InvokeAsync(() => SetupChartControlPanel());
             }
