@@ -32,7 +32,7 @@ namespace NinjaTrader.NinjaScript.Indicators.SYRORIO
         public static readonly Color SelectedToolColor = Colors.SlateGray;
     }
 
-    /// <summary>A drawing tool the menu highlights.</summary>
+    /// <summary>The type of CyvaLio's highlightedObject field, which no job of CyvaLio sets.</summary>
     public class DrawingToolStats
     {
     }

@@ -1,4 +1,3 @@
-using NinjaTrader.Cbi;
 using NinjaTrader.Data;
 using NinjaTrader.Gui;
 using NinjaTrader.Gui.Chart;
@@ -43,7 +42,8 @@ namespace NinjaTrader.NinjaScript.Indicators.SYRORIO
                 return;
 
             lastDataTime = marketDataUpdate.Time;
-            bidAskFootPrints.AddTrade(Bars.Count - 1, marketDataUpdate.Price, marketDataUpdate.Volume, marketDataUpdate.Bid, marketDataUpdate.Ask);
+            // With OnBarClose, CurrentBar is the last closed bar and the trade belongs to the next.
+            bidAskFootPrints.AddTrade(CurrentBar + 1, marketDataUpdate.Price, marketDataUpdate.Volume, marketDataUpdate.Bid, marketDataUpdate.Ask);
 
             // OnBarUpdate runs once a bar, so each trade also moves the tick box on.
             if (BarsPeriod.Id == PeriodType.Tick)
