@@ -69,6 +69,7 @@ namespace NinjaTrader.NinjaScript.Indicators.SYRORIO
         /// <summary>Runs on the chart's dispatcher after every render target change, so it starts afresh.</summary>
         private void SetupChartControlPanel()
         {
+            CleanupTooltipElements();
             RemoveChartControlPanel();
 
             ChartControl.MouseMove += OnChartMouseMove;
@@ -145,14 +146,19 @@ namespace NinjaTrader.NinjaScript.Indicators.SYRORIO
         {
             Button button = new Button { Content = content, Background = new SolidColorBrush(color), Margin = new Thickness(1), Padding = new Thickness(3) };
             button.Click += (sender, e) => click();
+            // Between a render target change and the new menu the tooltip elements are gone.
             button.MouseEnter += (sender, e) =>
             {
+                if (tooltipTimer == null)
+                    return;
                 tooltipTextBlock.Text = text;
                 tooltipTimer.Stop();
                 tooltipTimer.Start();
             };
             button.MouseLeave += (sender, e) =>
             {
+                if (tooltipTimer == null)
+                    return;
                 tooltipTimer.Stop();
                 tooltipTextBlock.Visibility = Visibility.Collapsed;
             };
