@@ -15,7 +15,7 @@ static class Program
     [STAThread]
     static void Main()
     {
-        Instrument instrument = new Instrument { FullName = "ES 12-26", MasterInstrument = new MasterInstrument { Name = "ES", TickSize = 0.25, PointValue = 50 } };
+        Instrument instrument = new Instrument { FullName = "ES 12-26", MasterInstrument = new MasterInstrument { TickSize = 0.25, PointValue = 50 } };
         Bars bars = new Bars(instrument, new BarsPeriod { Id = PeriodType.Minute, Value = 5 });
         DateTime time = new DateTime(2026, 12, 11, 8, 0, 0);
         double[] closes = { 6000, 6002.25, 6001.5, 6004, 6006.75, 6005.5 };

@@ -5,7 +5,6 @@ namespace NinjaTrader.Cbi
 {
     public class MasterInstrument
     {
-        public string Name { get; set; }
         public double TickSize { get; set; }
         public double PointValue { get; set; }
 

@@ -25,10 +25,7 @@ namespace NinjaTrader.Data
         public int Value { get; set; }
     }
 
-    public class TradingHours
-    {
-        public string Name { get; set; }
-    }
+    public class TradingHours { }
 
     public enum MarketDataType
     {

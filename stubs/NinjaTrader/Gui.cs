@@ -101,8 +101,6 @@ namespace NinjaTrader.Gui
     {
         private readonly DeviceBrush deviceBrush = new DeviceBrush();
 
-        public Stroke() : this(Brushes.Black, 1) { }
-
         public Stroke(Brush brush, float width) : this(brush, DashStyleHelper.Solid, width) { }
 
         public Stroke(Brush brush, DashStyleHelper dashStyleHelper, float width) : this(brush, dashStyleHelper, width, 100) { }
