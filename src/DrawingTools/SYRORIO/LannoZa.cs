@@ -267,6 +267,7 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
                     editingAnchor = GetClosestAnchor(cc, cp, cs, cursorSensitivity, point);
                     if (editingAnchor != null)
                     {
+                        initialPrice = StartAnchor.Price; // The edit keeps the line's current price
                         editingAnchor.IsEditing = true;
                         DrawingState = DrawingState.Editing;
                     }

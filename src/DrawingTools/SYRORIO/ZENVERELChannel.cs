@@ -126,7 +126,7 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
             get { return new[] { TrendStartAnchor, TrendEndAnchor, ParallelStartAnchor }; }
         }
 
-        [Display(ResourceType = typeof(Custom.Resource), Name = "Show Midline", GroupName = "NinjaScriptLines")]
+        [Display(Name = "Show Midline", GroupName = "Lines")]
         public bool ShowMidline { get; set; }
 
         [Display(ResourceType = typeof(Custom.Resource), Name = "NinjaScriptDrawingToolTrendChannelTrendStroke", GroupName = "NinjaScriptLines", Order = 1)]
@@ -1023,7 +1023,7 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
                         {
                             Time = TrendStartAnchor.Time,
                             SlotIndex = TrendStartAnchor.SlotIndex,
-                            Price = target.Y + (ParallelStartAnchor.Price - TrendStartAnchor.Price)
+                            Price = cs.GetValueByY((float)target.Y) + (ParallelStartAnchor.Price - TrendStartAnchor.Price)
                         };
                         tmpAnchor.CopyDataValues(ParallelStartAnchor);
                         TrendStartAnchor.Price = TrendEndAnchor.Price;

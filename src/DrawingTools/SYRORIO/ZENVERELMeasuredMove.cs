@@ -183,9 +183,11 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
             if (!IsVisible)
                 return;
 
-            // The range covers all four anchors, including the copy.
-            MinValue = Anchors.Select(a => a.Price).Min();
-            MaxValue = Anchors.Select(a => a.Price).Max();
+            // The range covers the line and, once it is placed, the copy. As in
+            // GetSelectionPoints, a MinDate time marks a copy that has not been created yet.
+            IEnumerable<ChartAnchor> anchors = CopyStartAnchor.Time != Globals.MinDate && CopyEndAnchor.Time != Globals.MinDate ? Anchors : new[] { StartAnchor, EndAnchor };
+            MinValue = anchors.Select(a => a.Price).Min();
+            MaxValue = anchors.Select(a => a.Price).Max();
         }
 
         public override void OnMouseDown(ChartControl cc, ChartPanel cp, ChartScale cs, ChartAnchor dataPoint)
@@ -282,13 +284,13 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
                 case DrawingState.Editing:
                     if (editingAnchor == null)
                         return;
-                    dataPoint.CopyDataValues(editingAnchor);
                     // When the original line is edited, the copy is rebuilt so that it starts at
                     // the original's end and repeats the same screen vector. With p1 (50,100) and
                     // p2 (80,60), the copy runs from (80,60) to (110,20). Any earlier placement of
                     // the copy is discarded.
                     if (editingAnchor == StartAnchor || editingAnchor == EndAnchor)
                     {
+                        dataPoint.CopyDataValues(editingAnchor);
                         Point p1 = StartAnchor.GetPoint(cc, cp, cs);
                         Point p2 = EndAnchor.GetPoint(cc, cp, cs);
                         Vector translation = p2 - p1;
@@ -303,14 +305,15 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
                         Point startScreen = CopyStartAnchor.GetPoint(cc, cp, cs);
                         Point endScreen   = CopyEndAnchor.GetPoint(cc, cp, cs);
                         Vector translation = endScreen - startScreen;
+                        Point dataPointScreen = dataPoint.GetPoint(cc, cp, cs);
                         if (editingAnchor == CopyStartAnchor)
                         {
                             dataPoint.CopyDataValues(CopyStartAnchor);
                             ChartAnchor tempAnchor = new ChartAnchor
                             {
-                                Time = cc.GetTimeByX((int)(startScreen.X + translation.X)),
-                                SlotIndex = cc.GetSlotIndexByX((int)(startScreen.X + translation.X)),
-                                Price = cs.GetValueByY((float)(startScreen.Y + translation.Y))
+                                Time = cc.GetTimeByX((int)(dataPointScreen.X + translation.X)),
+                                SlotIndex = cc.GetSlotIndexByX((int)(dataPointScreen.X + translation.X)),
+                                Price = cs.GetValueByY((float)(dataPointScreen.Y + translation.Y))
                             };
                             tempAnchor.CopyDataValues(CopyEndAnchor);
                         }
@@ -319,9 +322,9 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
                             dataPoint.CopyDataValues(CopyEndAnchor);
                             ChartAnchor tempAnchor = new ChartAnchor
                             {
-                                Time = cc.GetTimeByX((int)(endScreen.X - translation.X)),
-                                SlotIndex = cc.GetSlotIndexByX((int)(endScreen.X - translation.X)),
-                                Price = cs.GetValueByY((float)(endScreen.Y - translation.Y))
+                                Time = cc.GetTimeByX((int)(dataPointScreen.X - translation.X)),
+                                SlotIndex = cc.GetSlotIndexByX((int)(dataPointScreen.X - translation.X)),
+                                Price = cs.GetValueByY((float)(dataPointScreen.Y - translation.Y))
                             };
                             tempAnchor.CopyDataValues(CopyStartAnchor);
                         }
