@@ -3,6 +3,7 @@
 // that need it do nothing here.
 using System;
 using System.Collections.ObjectModel;
+using System.Windows;
 using System.Windows.Controls;
 using NinjaTrader.Cbi;
 using NinjaTrader.Data;
@@ -53,6 +54,7 @@ namespace NinjaTrader.Gui.Chart
         public BarSpacingType BarSpacingType { get; set; }
         public Instrument Instrument { get; set; }
         public SharpDX.Direct2D1.Brush SelectionBrush { get; set; }
+        public PresentationSource PresentationSource { get { return PresentationSource.FromVisual(this); } }
 
         public int GetXByTime(DateTime time) { return 0; }
         public int GetXByBarIndex(ChartBars chartBars, int barIndex) { return 0; }
@@ -62,6 +64,20 @@ namespace NinjaTrader.Gui.Chart
 
         /// <summary>Starts drawing a tool by mouse, as the drawing tools menu does.</summary>
         public bool TryStartDrawing(string drawingToolTypeName) { return false; }
+    }
+
+    /// <summary>WPF units to the device pixels the chart renders in, at the presentation source's scale.</summary>
+    public static class ChartingExtensions
+    {
+        public static int ConvertToHorizontalPixels(this double wpfUnits, PresentationSource target)
+        {
+            return (int)Math.Round(wpfUnits * target.CompositionTarget.TransformToDevice.M11);
+        }
+
+        public static int ConvertToVerticalPixels(this double wpfUnits, PresentationSource target)
+        {
+            return (int)Math.Round(wpfUnits * target.CompositionTarget.TransformToDevice.M22);
+        }
     }
 
     public class ChartPanel

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using NinjaTrader.NinjaScript.Indicators.SYRORIO;
 using Xunit;
 
@@ -30,5 +32,25 @@ public class BidAskFootPrintsTests
         Assert.Equal(new[] { new KeyValuePair<double, bool>(100.25, true) }, footPrints.GetTransitions(1));
         Assert.Empty(footPrints.GetTransitions(2));
         Assert.Empty(footPrints.GetTransitions(0));
+    }
+
+    [Fact]
+    public void TransitionsCanBeReadWhileTradesComeInOnAnotherThread()
+    {
+        BidAskFootPrints footPrints = new BidAskFootPrints();
+        Task trades = Task.Run(() =>
+        {
+            for (int i = 0; i < 200000; i++)
+            {
+                double price = 100 + i % 64 * 0.25;
+                if (i % 2 == 0)
+                    footPrints.AddTrade(1, price, 1, price - 0.25, price); // at the ask
+                else
+                    footPrints.AddTrade(1, price, 1, price, price + 0.25); // at the bid
+            }
+        });
+        while (!trades.IsCompleted)
+            footPrints.GetTransitions(1).ToList();
+        trades.Wait();
     }
 }

@@ -5,7 +5,8 @@ namespace NinjaTrader.NinjaScript.Indicators.SYRORIO
 {
     /// <summary>
     /// Trade volume by bar and price, as volume traded at the ask less volume traded at the bid,
-    /// and the prices where the side with more volume changes over.
+    /// and the prices where the side with more volume changes over. Trades come in on the data
+    /// thread while the chart reads the transitions, so both take one lock.
     /// </summary>
     public class BidAskFootPrints
     {
@@ -21,34 +22,43 @@ namespace NinjaTrader.NinjaScript.Indicators.SYRORIO
             if (askLessBid == 0)
                 return;
 
-            SortedDictionary<double, long> levels;
-            if (!askLessBidByBar.TryGetValue(barIndex, out levels))
-                askLessBidByBar[barIndex] = levels = new SortedDictionary<double, long>();
-            long total;
-            levels.TryGetValue(price, out total);
-            levels[price] = total + askLessBid;
+            lock (askLessBidByBar)
+            {
+                SortedDictionary<double, long> levels;
+                if (!askLessBidByBar.TryGetValue(barIndex, out levels))
+                    askLessBidByBar[barIndex] = levels = new SortedDictionary<double, long>();
+                long total;
+                levels.TryGetValue(price, out total);
+                levels[price] = total + askLessBid;
+            }
         }
 
         /// <summary>
         /// Going up the bar's prices, the point halfway between two neighbouring levels where the
         /// side with more volume changes, with true where the ask side takes over. Levels where
-        /// both sides traded the same volume are passed over.
+        /// both sides traded the same volume are passed over. They are found under the lock and
+        /// handed back as a list.
         /// </summary>
         public IEnumerable<KeyValuePair<double, bool>> GetTransitions(int barIndex)
         {
-            SortedDictionary<double, long> levels;
-            if (!askLessBidByBar.TryGetValue(barIndex, out levels))
-                yield break;
-
-            KeyValuePair<double, long>? below = null;
-            foreach (KeyValuePair<double, long> level in levels)
+            List<KeyValuePair<double, bool>> transitions = new List<KeyValuePair<double, bool>>();
+            lock (askLessBidByBar)
             {
-                if (level.Value == 0)
-                    continue;
-                if (below != null && Math.Sign(below.Value.Value) != Math.Sign(level.Value))
-                    yield return new KeyValuePair<double, bool>((below.Value.Key + level.Key) / 2, level.Value > 0);
-                below = level;
+                SortedDictionary<double, long> levels;
+                if (!askLessBidByBar.TryGetValue(barIndex, out levels))
+                    return transitions;
+
+                KeyValuePair<double, long>? below = null;
+                foreach (KeyValuePair<double, long> level in levels)
+                {
+                    if (level.Value == 0)
+                        continue;
+                    if (below != null && Math.Sign(below.Value.Value) != Math.Sign(level.Value))
+                        transitions.Add(new KeyValuePair<double, bool>((below.Value.Key + level.Key) / 2, level.Value > 0));
+                    below = level;
+                }
             }
+            return transitions;
         }
     }
 }

@@ -223,9 +223,16 @@ namespace NinjaTrader.NinjaScript.Indicators.SYRORIO
             });
         }
 
-        private void OnChartMouseMove(object sender, MouseEventArgs e)
+        /// <summary>OnRender keeps the boxes in device pixels, so the mouse is taken into them too.</summary>
+        private Point GetDevicePosition(MouseEventArgs e)
         {
             Point position = e.GetPosition(ChartControl);
+            return new Point(position.X.ConvertToHorizontalPixels(ChartControl.PresentationSource), position.Y.ConvertToVerticalPixels(ChartControl.PresentationSource));
+        }
+
+        private void OnChartMouseMove(object sender, MouseEventArgs e)
+        {
+            Point position = GetDevicePosition(e);
             if (isPanning && lastChartScale != null)
             {
                 // Dragging down moves the prices down with the mouse.
@@ -272,7 +279,7 @@ namespace NinjaTrader.NinjaScript.Indicators.SYRORIO
             if (!EnableRightClickPanning || !isMouseOverBarCounter)
                 return;
             isPanning = true;
-            lastMousePos = e.GetPosition(ChartControl);
+            lastMousePos = GetDevicePosition(e);
             ChartControl.CaptureMouse();
             e.Handled = true;
         }

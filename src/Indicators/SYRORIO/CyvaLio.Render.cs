@@ -100,17 +100,17 @@ namespace NinjaTrader.NinjaScript.Indicators.SYRORIO
         }
 
         /// <summary>
-        /// The LannoZa lines with their alarm on get the chart's instrument, so their prices are
-        /// tick-rounded. In real time a line is triggered once from below and once from above when
-        /// the close crosses its price.
+        /// Every LannoZa line gets the chart's instrument, so its prices are tick-rounded. In real
+        /// time a line with its alarm on is triggered once from below and once from above when the
+        /// close crosses its price.
         /// </summary>
         private void CheckAlarms()
         {
             double close = Bars.GetClose(CurrentBar);
-            foreach (LannoZa line in DrawObjects.ToList().OfType<LannoZa>().Where(l => l.EnableAlarm))
+            foreach (LannoZa line in DrawObjects.ToList().OfType<LannoZa>())
             {
                 line.Instrument = Instrument;
-                if (State != State.Realtime)
+                if (State != State.Realtime || !line.EnableAlarm)
                     continue;
 
                 double price = line.StartAnchor.Price;
