@@ -190,8 +190,8 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
         }
 
         /// <summary>
-        /// Visible if the earliest anchor is not after the last visible time. The second clause is
-        /// already covered by the first.
+        /// Visible if the earliest anchor lies in the visible range, or the line spans the first
+        /// visible time.
         /// </summary>
         public override bool IsVisibleOnChart(ChartControl cc, ChartScale cs, DateTime firstTimeOnChart, DateTime lastTimeOnChart)
         {
@@ -209,7 +209,7 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
                     latestValue = anchor.Time;
             }
 
-            return earliestValue <= lastTimeOnChart || (earliestValue <= firstTimeOnChart && latestValue >= firstTimeOnChart);
+            return (earliestValue >= firstTimeOnChart && earliestValue <= lastTimeOnChart) || (earliestValue <= firstTimeOnChart && latestValue >= firstTimeOnChart);
         }
 
         /// <summary>
@@ -392,10 +392,9 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
             Vector pixelOffset = new Vector(offset, offset);
             Vector2 start = (startPixel + pixelOffset).ToVector2();
             Vector2 end = (endPixel + pixelOffset).ToVector2();
-            // Triggered colour wins. Otherwise, the selection brush is used for hit testing only
-            // while the alarm is disabled.
-            DxBrush lineBrush = (IsTriggeredAbove || IsTriggeredBelow) ? TriggeredLineColor.ToDxBrush(RenderTarget) :
-                               (EnableAlarm ? LineStroke.BrushDX : (IsInHitTest ? cc.SelectionBrush : LineStroke.BrushDX));
+            // Hit testing uses the selection brush. Otherwise, the triggered colour wins.
+            DxBrush lineBrush = IsInHitTest ? cc.SelectionBrush :
+                               ((IsTriggeredAbove || IsTriggeredBelow) ? TriggeredLineColor.ToDxBrush(RenderTarget) : LineStroke.BrushDX);
 
             // Draw the line
             RenderTarget.DrawLine(start, end, lineBrush, LineStroke.Width, LineStroke.StrokeStyle);
@@ -473,8 +472,13 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
                 }
 
                 // One layout is shared by both boxes, so it is disposed only after both have been
-                // drawn.
+                // drawn, with the brushes made for this frame.
                 textLayout.Dispose();
+                textBrush.Dispose();
+                if (boxBrush != LineStroke.BrushDX)
+                    boxBrush.Dispose();
+                if (lineBrush != LineStroke.BrushDX && lineBrush != cc.SelectionBrush)
+                    lineBrush.Dispose();
             }
         }
 

@@ -261,7 +261,7 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
 
                     // The Direct2D brush is created per frame from the WPF brush and disposed
                     // right after the fill.
-                    using (var brush = FillColor.ToDxBrush(RenderTarget) as SharpDX.Direct2D1.SolidColorBrush)
+                    using (var brush = FillColor.ToDxBrush(RenderTarget))
                     {
                         RenderTarget.AntialiasMode = AntialiasMode.PerPrimitive;
                         RenderTarget.FillGeometry(geometry, brush);

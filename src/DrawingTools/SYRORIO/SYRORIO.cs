@@ -582,7 +582,7 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
                     sink.Close();
 
                     // Convert fill brush to SharpDX format
-                    using (SharpDX.Direct2D1.SolidColorBrush contentBrushDx = FillColor.ToDxBrush(RenderTarget) as SharpDX.Direct2D1.SolidColorBrush)
+                    using (SharpDX.Direct2D1.Brush contentBrushDx = FillColor.ToDxBrush(RenderTarget))
                     {
                         // Per-primitive antialiasing smooths the slanted edges of the arrow head.
                         RenderTarget.AntialiasMode = SharpDX.Direct2D1.AntialiasMode.PerPrimitive;

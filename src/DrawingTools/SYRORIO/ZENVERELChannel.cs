@@ -90,7 +90,9 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
             set
             {
                 // The brush is frozen so it can be shared across threads; a null value fails here.
+                // The device brush is cleared so the next render rebuilds it in the new colour.
                 fillBrush = value.ToFrozenBrush();
+                fillDeviceBrush.Brush = null;
             }
         }
 
@@ -384,6 +386,7 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
             }
             catch (Exception ex)
             {
+                Print("ZENVERELChannel ApplyTemplate: " + ex.Message);
                 if (ex.InnerException != null)
                     Print("ZENVERELChannel ApplyTemplate: Inner exception: " + ex.InnerException.Message);
             }
@@ -629,11 +632,11 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
             if (!IsVisible)
                 return;
 
-            // Min and max only count once any anchor has been placed, so an unfinished tool does
-            // not stretch the price scale.
+            // Min and max only count once any anchor has been placed, and while building only the
+            // placed anchors count, so an unfinished tool does not stretch the price scale.
             if (Anchors.Any(a => !a.IsEditing))
             {
-                foreach (ChartAnchor anchor in Anchors)
+                foreach (ChartAnchor anchor in Anchors.Where(a => !a.IsEditing || DrawingState != DrawingState.Building))
                 {
                     MinValue = Math.Min(anchor.Price, MinValue);
                     MaxValue = Math.Max(anchor.Price, MaxValue);

@@ -171,7 +171,7 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
                     max = anchor.Time;
             }
             // The visibility test uses only the earliest and latest anchor times.
-            return (min <= lastTimeOnChart) || (min <= firstTimeOnChart && max >= firstTimeOnChart);
+            return (min >= firstTimeOnChart && min <= lastTimeOnChart) || (min <= firstTimeOnChart && max >= firstTimeOnChart);
         }
 
         public override void OnCalculateMinMax()

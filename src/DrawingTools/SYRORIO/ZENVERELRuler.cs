@@ -414,12 +414,11 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
 
                 case DrawingState.Normal:
                 case DrawingState.Moving:
-                    // Ctrl-click deselects and deactivates the tool instead of starting an edit or
-                    // a move.
+                    // Ctrl-click deselects the tool instead of starting an edit or a move. The tool
+                    // stays active, so GetCursor can still hit it afterwards.
                     if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
                     {
                         IsSelected = false;
-                        IsToolActive = false;
                         return;
                     }
 
@@ -650,7 +649,8 @@ namespace NinjaTrader.NinjaScript.DrawingTools.SYRORIO
         public override void OnRender(NinjaTrader.Gui.Chart.ChartControl cc, ChartScale cs)
         {
             chartControl = cc; // Store ChartControl
-            if (StartAnchor == null || EndAnchor == null || RenderTarget == null)
+            // Nothing is drawn before the first click places Start.
+            if (StartAnchor == null || EndAnchor == null || RenderTarget == null || (DrawingState == DrawingState.Building && StartAnchor.IsEditing))
                 return;
 
             // Every device brush is rebound to the current render target before use. The target
